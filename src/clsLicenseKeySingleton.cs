@@ -58,9 +58,9 @@ namespace KeyGenerator
 				string sPath = Application.ExecutablePath;
 				// This keeps the program's folder. For example, "C:\App\Prog.exe" becomes
 				// "C:\App", then "C:\App\License.txt".
-				int subLenth = sPath.LastIndexOf("\\");
+				int subLenth = sPath.LastIndexOf(Path.DirectorySeparatorChar);
 				sPath = sPath.Substring(0, subLenth); 
-				sPath = sPath + "\\License.txt";
+				sPath = sPath + Path.DirectorySeparatorChar + "License.txt";
 
 				if (File.Exists(sPath))
 				{
@@ -88,9 +88,9 @@ namespace KeyGenerator
 		{
 
 			string sPath = Application.ExecutablePath;
-			int subLenth = sPath.LastIndexOf("\\");
+			int subLenth = sPath.LastIndexOf(Path.DirectorySeparatorChar);
 			sPath = sPath.Substring(0, subLenth); 
-			sPath = sPath + "\\License.txt";
+			sPath = sPath + Path.DirectorySeparatorChar + "License.txt";
 
 			// This overwrites any existing License.txt, so only the last key is kept.
 			StreamWriter objWriter = new StreamWriter(sPath);
@@ -102,9 +102,9 @@ namespace KeyGenerator
 		public string WriteDateToFile()
 		{
 			string sPath = Application.ExecutablePath;
-			int subLenth = sPath.LastIndexOf("\\");
+			int subLenth = sPath.LastIndexOf(Path.DirectorySeparatorChar);
 			sPath = sPath.Substring(0, subLenth); 
-			sPath = sPath + "\\LicenseDate.txt";
+			sPath = sPath + Path.DirectorySeparatorChar + "LicenseDate.txt";
 
 			// The text follows the current culture's long date format, so the same day may read
 			// differently on another machine.
@@ -128,9 +128,9 @@ namespace KeyGenerator
 			try
 			{
 				string sPath = Application.ExecutablePath;
-				int subLenth = sPath.LastIndexOf("\\");
+				int subLenth = sPath.LastIndexOf(Path.DirectorySeparatorChar);
 				sPath = sPath.Substring(0, subLenth); 
-				sPath = sPath + "\\LicenseDate.txt";
+				sPath = sPath + Path.DirectorySeparatorChar + "LicenseDate.txt";
 
 				if (File.Exists(sPath))
 				{

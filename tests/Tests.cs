@@ -18,6 +18,14 @@ class Tests
 		Console.WriteLine((ok ? "PASS " : "FAIL ") + name);
 	}
 
+	// The path of a file beside the running exe, deleted so that the test starts without it.
+	static string Beside(string name)
+	{
+		string sPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
+		File.Delete(sPath);
+		return sPath;
+	}
+
 	static int Main()
 	{
 		Test("installation marker", () =>
@@ -39,6 +47,24 @@ class Tests
 		});
 		Test("key validation refuses an unlisted and an empty key", () =>
 			!license.ValidateKey("MADE-UP-KEY-0000") && !license.ValidateKey(""));
+		Test("install date in a file", () =>
+		{
+			Beside("LicenseDate.txt");
+			bool missing = license.ReadFromFile() == "";
+			string curDate = license.WriteDateToFile();
+			return missing && curDate == DateTime.Now.ToLongDateString() && license.ReadFromFile() == curDate;
+		});
+		Test("licence key file", () =>
+		{
+			string sPath = Beside("License.txt");
+			bool missing = license.ReadKey() == "";
+			license.AddKey("first-made-up-key");
+			license.AddKey("second-made-up-key");
+			bool replaced = license.ReadKey() == "second-made-up-key"
+				&& File.ReadAllText(sPath) == "second-made-up-key" + Environment.NewLine;
+			File.WriteAllText(sPath, "");
+			return missing && replaced && license.ReadKey() == null;
+		});
 		Console.WriteLine(passed + " passed, " + failed + " failed");
 		return failed == 0 ? 0 : 1;
 	}
